@@ -1,0 +1,13 @@
+using System;
+
+/// <summary>
+/// Flags use bits 24 to 26, leaving the low 24 bits free.
+/// </summary>
+[Flags]
+public enum tk2dTileFlags
+{
+    None = 0x0,
+    FlipX = 0x1000000,
+    FlipY = 0x2000000,
+    Rot90 = 0x4000000
+}
