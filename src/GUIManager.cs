@@ -137,6 +137,7 @@ public class GUIManager : MonoBehaviour
     public void ShareButtonPressed()
     {
         print("ShareButtonPressed");
+        _ScreenCaptureShare.Share();
         Application.OpenURL("https://play.google.com/store/apps/details?id=info.calbetor.pro12345");
     }
 

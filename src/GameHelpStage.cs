@@ -102,7 +102,7 @@ public class GameHelpStage : MonoBehaviour
 		parms.Ease(EaseType.Linear);
 		parms.OnComplete(delegate() 
 		{
-			Destroy(CombineBlock);
+			Destroy(CombineBlock.gameObject);
 			ActiveBlock.BackgroundSprite.SetSprite("theme3-NumberBlock2");
 			MatchRow();
 		});
