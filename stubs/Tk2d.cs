@@ -86,8 +86,7 @@ public class tk2dCameraSettings
 {
     public enum OrthographicOrigin
     {
-        BottomLeft,
-        Center
+        BottomLeft
     }
 
     public OrthographicOrigin orthographicOrigin = OrthographicOrigin.BottomLeft;

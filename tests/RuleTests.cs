@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
@@ -49,7 +50,7 @@ public class RuleTests : GameTest
         StartRound();
         Drop(2, 1);
         if (Falling._Column != 1) Run("tap Column1");
-        Run($"wait {(Falling.transform.position.y - 110) / 400:0.00}");
+        Run(FormattableString.Invariant($"wait {(Falling.transform.position.y - 110) / 400:0.00}"));
         Run("tap Column2");
         Assert.Equal(1, Falling._Column);
         Assert.False(Falling._IsSettleDown);

@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float FrameTime = 1f / 60;
+        const float FrameTime = 1f / 60;
         internal static readonly List<Transform> roots = new List<Transform>();
         public static readonly HashSet<KeyCode> HeldKeys = new HashSet<KeyCode>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -274,7 +274,7 @@ namespace UnityEngine
         static bool Overlap(Bounds a, Bounds b) =>
             Math.Abs(a.center.x - b.center.x) < (a.size.x + b.size.x) / 2 && Math.Abs(a.center.y - b.center.y) < (a.size.y + b.size.y) / 2;
 
-        public static void SendToObject(GameObject go, string method, params object[] args)
+        internal static void SendToObject(GameObject go, string method, params object[] args)
         {
             foreach (var b in go.components.OfType<MonoBehaviour>().ToList()) Send(b, method, args);
         }
