@@ -247,11 +247,5 @@ namespace Holoville.HOTween
                 if (!sequence.Advance(scaled, unscaled))
                     sequences.Remove(sequence);
         }
-
-        internal static void Clear()
-        {
-            tweens.Clear();
-            sequences.Clear();
-        }
     }
 }

@@ -30,19 +30,14 @@ namespace UnityEngine
 
         public static void AddScene(string name, Action build) => scenes[name] = build;
 
-        /// <summary>A fresh start of the player: the old scene goes, time and PlayerPrefs are read anew.</summary>
+        /// <summary>A fresh start of the player: the old scene goes, time runs, PlayerPrefs are read anew.</summary>
         public static void Start(string firstScene)
         {
-            foreach (var root in roots.ToList()) DestroyNow(root.gameObject);
-            routines.Clear();
-            invokes.Clear();
-            HOTween.Clear();
-            HeldKeys.Clear();
             Time.timeScale = 1;
-            time = fixedTime = 0;
             QuitRequested = false;
             PlayerPrefs.Reload();
-            Load(firstScene);
+            pendingLevel = firstScene;
+            EndFrame();
         }
 
         /// <summary>Every active GameObject, parents before children.</summary>
@@ -111,15 +106,10 @@ namespace UnityEngine
             foreach (var root in roots.ToList()) DestroyNow(root.gameObject);
             routines.Clear();
             invokes.Clear();
-            Load(pendingLevel);
-        }
-
-        static void Load(string level)
-        {
+            SceneName = pendingLevel;
             pendingLevel = null;
-            SceneName = level;
             building = true;
-            scenes[level]();
+            scenes[SceneName]();
             building = false;
             foreach (var root in roots.ToList()) Enable(root.gameObject);
             RunStarts();
