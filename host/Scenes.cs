@@ -15,14 +15,20 @@ public static class Scenes
 
     public static void Register()
     {
-        Engine.AddScene("Loading", () => Obj("LoadSceneManager").AddComponent<LoadSceneManager>());
-        Engine.AddScene("Entry", Entry);
-        Engine.AddScene("GameHelp", GameHelp);
+        Add("Loading", () => Obj("LoadSceneManager").AddComponent<LoadSceneManager>());
+        Add("Entry", Entry);
+        Add("GameHelp", GameHelp);
     }
+
+    /// <summary>A scene's buttons go with it.</summary>
+    static void Add(string name, Action build) => Engine.AddScene(name, () =>
+    {
+        Host.Buttons.Clear();
+        build();
+    });
 
     static void Entry()
     {
-        Host.Buttons.Clear();
         var camera = Obj("Camera");
         camera.AddComponent<Camera>();
         camera.AddComponent<tk2dCamera>();
@@ -134,7 +140,6 @@ public static class Scenes
 
     static void GameHelp()
     {
-        Host.Buttons.Clear();
         var help = Obj("GameHelpRoot").AddComponent<GameHelpRoot>();
         help.wellDoneText = Text("WellDone", null, "Well done!");
         help.wellDoneText.gameObject.SetActive(false);
