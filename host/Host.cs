@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Unity's part: starts the player on the Loading scene and carries out the typed commands. Time
-/// passes only on wait, 60 frames a second; a tap or a key is handled within a frame.
+/// passes only on wait and while a key is held, 60 frames a second; a tap is handled within a frame.
 /// </summary>
 public static class Host
 {
@@ -26,10 +26,13 @@ public static class Host
         var words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         string command = words.FirstOrDefault(), argument = words.ElementAtOrDefault(1);
         if (command == "tap") Tap(argument);
-        else if (command == "key" && argument == "escape")
+        else if (command == "key" && (argument + " ").StartsWith("escape "))
         {
+            double.TryParse(argument.Substring(6), NumberStyles.Float, CultureInfo.InvariantCulture, out var held);
             Engine.HeldKeys.Add(KeyCode.Escape);
-            Engine.Frame();
+            Engine.KeysDown.Add(KeyCode.Escape);
+            for (int frames = Math.Max(1, (int)Math.Round(held * 60)); frames > 0 && !Engine.QuitRequested; frames--)
+                Engine.Frame();
             Engine.HeldKeys.Clear();
         }
         else if (command == "wait" && double.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))

@@ -58,10 +58,7 @@ public class GUIManager : MonoBehaviour
         // Set once here because the event below fires only on later reports.
         _BestScoreHUD.text = s_PlayerModel.HighestScore.ToString();
 
-        s_PlayerModel.OnHighestScoreReported += () =>
-        {
-            _BestScoreHUD.text = s_PlayerModel.HighestScore.ToString();
-        };
+        s_PlayerModel.OnHighestScoreReported += UpdateBestScore;
 
         s_GameRoot.OnThemeChanged += UpdateTheme;
         UpdateTheme();
@@ -70,6 +67,12 @@ public class GUIManager : MonoBehaviour
     public void OnDestroy()
     {
         s_GameRoot.OnThemeChanged -= UpdateTheme;
+        s_PlayerModel.OnHighestScoreReported -= UpdateBestScore;
+    }
+
+    private void UpdateBestScore()
+    {
+        _BestScoreHUD.text = s_PlayerModel.HighestScore.ToString();
     }
 
     /// <summary>

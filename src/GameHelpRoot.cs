@@ -72,7 +72,7 @@ public class GameHelpRoot : MonoBehaviour {
     }
 
     public void Update() {
-        if (Input.GetKey(KeyCode.Escape)) {
+        if (Input.GetKeyDown(KeyCode.Escape)) {
             Application.LoadLevel("Entry");
         }
     }

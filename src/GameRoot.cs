@@ -114,9 +114,9 @@ public class GameRoot : MonoBehaviour
 
 	public void Update()
 	{
-		// GetKey is true on every frame the key is held. Outside the menu it reloads Entry; in the
-		// menu it quits.
-		if (Input.GetKey(KeyCode.Escape))
+		// GetKeyDown is true only in the frame the key goes down. Outside the menu it reloads Entry;
+		// in the menu it quits.
+		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			if (_State != GameRootState.Menu)
 				Application.LoadLevel("Entry");
@@ -128,6 +128,7 @@ public class GameRoot : MonoBehaviour
 	public void OnDestroy()
 	{
 		s_inst = null;
+		m_PlayerModel.OnHighestScoreReported -= ReportHighestScore;
 	}
 
 	/// <summary>
@@ -243,9 +244,11 @@ public class GameRoot : MonoBehaviour
             _GUIManager.ShowMenuGUI();
         }
 
-        m_PlayerModel.OnHighestScoreReported += () =>
-        {
-            m_GameCenterController.ReportHighesetScore(m_PlayerModel.HighestScore);
-        };
+        m_PlayerModel.OnHighestScoreReported += ReportHighestScore;
+    }
+
+    private void ReportHighestScore()
+    {
+        m_GameCenterController.ReportHighesetScore(m_PlayerModel.HighestScore);
     }
 }

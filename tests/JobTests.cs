@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -201,15 +202,18 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Escape_quits_from_the_menu_and_reloads_the_game_elsewhere()
+    public void Escape_quits_from_the_menu_and_reloads_the_game_elsewhere_once_a_press()
     {
         Launch("");
-        Run("key escape");
+        Run("key escape 0.3");
         Assert.Contains("scene Entry", Run("show"));
         StartRound();
-        Run("key escape");
+        Run("key escape 0.3");
         Assert.Equal(GameRootState.Menu, GameRoot.Instance._State);
         Assert.Empty(Board._RectangleList);
+        Assert.DoesNotContain("Application quits", Printed);
+        var bestScoreReported = (System.Action)typeof(PlayerModel).GetField("OnHighestScoreReported", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PlayerModel.GetInstance());
+        Assert.Single(bestScoreReported.GetInvocationList(), handler => handler.Target is GUIManager);
         Assert.False(Host.Execute("key escape"));
         Assert.Contains("Application quits", Printed);
     }

@@ -15,6 +15,8 @@ namespace UnityEngine
         const float FrameTime = 1f / 60;
         internal static readonly List<Transform> roots = new List<Transform>();
         public static readonly HashSet<KeyCode> HeldKeys = new HashSet<KeyCode>();
+        /// <summary>The keys pressed in this frame: cleared when it ends.</summary>
+        public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<Object> doomed = new List<Object>();
         static readonly List<(MonoBehaviour owner, IEnumerator routine, double at)> routines = new List<(MonoBehaviour, IEnumerator, double)>();
@@ -81,6 +83,7 @@ namespace UnityEngine
             foreach (var a in Active<Animation>().Where(a => a.time >= 0)) a.Advance(scaled);
             HOTween.Update(scaled, FrameTime);
             foreach (var c in Active<Camera>()) SendToObject(c.gameObject, "OnPostRender");
+            KeysDown.Clear();
             EndFrame();
         }
 

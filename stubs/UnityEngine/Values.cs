@@ -124,6 +124,7 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKey(KeyCode key) => Engine.HeldKeys.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => Engine.KeysDown.Contains(key);
     }
 
     public static class Debug
