@@ -31,19 +31,24 @@ public static class Host
             double.TryParse(argument.Substring(6), NumberStyles.Float, CultureInfo.InvariantCulture, out var held);
             Engine.HeldKeys.Add(KeyCode.Escape);
             Engine.KeysDown.Add(KeyCode.Escape);
-            for (int frames = Math.Max(1, (int)Math.Round(held * 60)); frames > 0 && !Engine.QuitRequested; frames--)
-                Engine.Frame();
+            RunFrames(held, 1);
             Engine.HeldKeys.Clear();
         }
         else if (command == "wait" && double.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))
-            for (int frames = (int)Math.Round(seconds * 60); frames > 0 && !Engine.QuitRequested; frames--)
-                Engine.Frame();
+            RunFrames(seconds);
         else if (command == "background" || command == "foreground") Engine.SendToAll("OnApplicationPause", command == "background");
         else if (command == "gizmos") Engine.SendToAll("OnDrawGizmos");
         else if (command == "show") Show();
         else if (command == "quit") return false;
         else if (command != null) Console.WriteLine("unknown command: " + line);
         return !Engine.QuitRequested;
+    }
+
+    /// <summary>Runs that many seconds of frames, at least the given number, until the game quits.</summary>
+    static void RunFrames(double seconds, int atLeast = 0)
+    {
+        for (int frames = Math.Max(atLeast, (int)Math.Round(seconds * 60)); frames > 0 && !Engine.QuitRequested; frames--)
+            Engine.Frame();
     }
 
     static void Tap(string name)
