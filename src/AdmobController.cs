@@ -7,10 +7,6 @@ public class AdmobController
 
     private static InterstitialAd interstitial;
 
-    public AdmobController()
-    {
-    }
-
     /// <summary>
     /// Skips the request while a loaded ad is still waiting, so repeated calls keep the ready ad.
     /// </summary>

@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class DebugUtil
 {
-	public DebugUtil()
-	{
-	}
-
 	/// <summary>
 	/// format uses string.Format placeholders; an index beyond args throws FormatException.
 	/// </summary>

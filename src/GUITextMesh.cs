@@ -8,10 +8,6 @@ public class GUITextMesh : MonoBehaviour
     private tk2dTextMesh _textMesh;
     private static GameRoot s_GameRoot;
 
-    public GUITextMesh()
-    {
-    }
-
     public void Start()
     {
         // Uses the same GUI font and colour as GUIButton, so labels match buttons. Commit runs
