@@ -6,10 +6,6 @@ public class LoadSceneManager : MonoBehaviour
     public int _PlayTimes;
     private string _levelToLoad = "Entry";
 
-	public LoadSceneManager()
-	{
-	}
-
     public void Awake()
     {
         PlayerModel p = PlayerModel.GetInstance();
@@ -20,9 +16,7 @@ public class LoadSceneManager : MonoBehaviour
             print ("PlayerModel.PlayTimes: " + p.PlayTimes);
             p.PlayTimes = _PlayTimes;
         }
-        int playtime = p.PlayTimes;
-
-        if (playtime < 1)
+        if (p.PlayTimes < 1)
         {
             _levelToLoad = "GameHelp";
         }

@@ -1,5 +1,4 @@
 using Holoville.HOTween;
-using Holoville.HOTween.Core;
 using UnityEngine;
 
 public class PausingTitleComa : MonoBehaviour
@@ -30,13 +29,13 @@ public class PausingTitleComa : MonoBehaviour
         // tweenStep only measures time; each callback sets the text. With 0.25: one, two, three
         // dots at 0.25, 0.5 and 0.75 s, cleared at 1.0 s, then a 0.125 s gap.
         _sequence.Append(HOTween.To(this, _AnimSpan, new TweenParms().Prop("tweenStep", 1)
-            .OnComplete(new TweenDelegate.TweenCallback(() => { _textMesh.text = "."; }))));
+            .OnComplete(() => { _textMesh.text = "."; })));
         _sequence.Append(HOTween.To(this, _AnimSpan, new TweenParms().Prop("tweenStep", 2)
-            .OnComplete(new TweenDelegate.TweenCallback(() => { _textMesh.text = ".."; }))));
+            .OnComplete(() => { _textMesh.text = ".."; })));
         _sequence.Append(HOTween.To(this, _AnimSpan, new TweenParms().Prop("tweenStep", 3)
-            .OnComplete(new TweenDelegate.TweenCallback(() => { _textMesh.text = "..."; }))));
+            .OnComplete(() => { _textMesh.text = "..."; })));
         _sequence.Append(HOTween.To(this, _AnimSpan, new TweenParms().Prop("tweenStep", 0)
-            .OnComplete(new TweenDelegate.TweenCallback(() => { _textMesh.text = string.Empty; }))));
+            .OnComplete(() => { _textMesh.text = string.Empty; })));
         _sequence.AppendInterval(_AnimSpan/2);
     }
 

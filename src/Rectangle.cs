@@ -192,7 +192,6 @@ public class Rectangle : MonoBehaviour {
         tweenPara.OnComplete(() => { Destroy(gameObject); });
         tweenPara.Delay(K_WAIT_TIME);
         HOTween.To(transform, K_ANIM_TIME, tweenPara);
-        return;
     }
 
     public void MoveDownWhenRowMatchAndTriggerNext() {

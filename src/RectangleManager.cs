@@ -162,8 +162,8 @@ public class RectangleManager : MonoBehaviour {
                 if (checkTarget._Row > 1 && checkTarget._Number != K_FINAL_NUM) {
                     Rectangle lowerRect = null;
                     foreach (var rect in _RectangleList) {
-                        if (@rect._Column == checkTarget._Column && rect._Row == checkTarget._Row-1) {
-                            lowerRect = @rect;
+                        if (rect._Column == checkTarget._Column && rect._Row == checkTarget._Row-1) {
+                            lowerRect = rect;
                         }
                     }
 
@@ -200,7 +200,7 @@ public class RectangleManager : MonoBehaviour {
 
                     // With nothing above, one of the vanishing blocks must resume the step loop,
                     // or the turn would stall.
-                    var needTriggerNextStep = upperRects.Count == 0 ? true : false;
+                    var needTriggerNextStep = upperRects.Count == 0;
                     for (int i = 0; i < sameRows.Count; i++) {
                         var rect = sameRows[i];
                         if (i == 0 && needTriggerNextStep) {
