@@ -52,9 +52,9 @@ public class GameHelpStage : MonoBehaviour
 	{
 		Hint.SetActive(false);
 		Root.CanColumnButtonReactive = false;
-		var y = ID == 1 ? 49.5f : 148.5f;
+		var y = ID == 1 ? Rectangle.K_BOTTOM_Y : 148.5f;
 		// Column centre is 80 plus 160 per column, so column 3 gives x 400.
-		var x = 80f + 160f * (ColumnTrigger - 1);
+		var x = Rectangle.K_LEFT_X + Rectangle.K_RECT_WIDTH * (ColumnTrigger - 1);
 		TweenParms parms = new TweenParms().Prop("localPosition", new Vector3(x, y, 0f));
 		parms.Ease(EaseType.Linear);
 		parms.OnComplete(delegate() {
@@ -98,7 +98,7 @@ public class GameHelpStage : MonoBehaviour
 	{
 		// Draws behind the active block while they overlap.
 		CombineBlock.BackgroundSprite.SortingOrder--;
-		TweenParms parms = new TweenParms().Prop("position", new Vector3(0, -99, 0), true);
+		TweenParms parms = new TweenParms().Prop("position", new Vector3(0, -Rectangle.K_RECT_HEIGHT, 0), true);
 		parms.Ease(EaseType.Linear);
 		parms.OnComplete(delegate() 
 		{
