@@ -7,11 +7,11 @@ public class ColumnButton : MonoBehaviour
     public Color _TargetColor;
 
     private tk2dSprite _Sprite;
-    private GameRoot s_GameRoot;
+    private GameRoot m_GameRoot;
 
     public void Start()
     {
-        s_GameRoot = GameRoot.Instance;
+        m_GameRoot = GameRoot.Instance;
         _Sprite = GetComponent<tk2dSprite>();
 	}
 
@@ -21,6 +21,6 @@ public class ColumnButton : MonoBehaviour
         // moves.
         _Sprite.color = Color.white;
 		HOTween.To(_Sprite, 0.3f, new TweenParms().Prop("color", _TargetColor));
-        s_GameRoot._RectangleManager.ChangeActiveRectangleColumnTo(_Column);
+        m_GameRoot._RectangleManager.ChangeActiveRectangleColumnTo(_Column);
     }
 }

@@ -3,20 +3,20 @@ using UnityEngine;
 public class ThemeChangeButton : MonoBehaviour {
     [SerializeField] private Themes _theme;
     private tk2dUIToggleButton _btn;
-    private GameRoot s_GameRoot;
+    private GameRoot m_GameRoot;
 
     public void Start() {
-        s_GameRoot = GameRoot.Instance;
+        m_GameRoot = GameRoot.Instance;
         // Start subscribes without unsubscribing anywhere, so this object must live as long as
         // GameRoot.
-        s_GameRoot.OnThemeChanged += UpdateTheme;
+        m_GameRoot.OnThemeChanged += UpdateTheme;
         _btn = GetComponent<tk2dUIToggleButton>();
         _btn.OnToggle += OnToggle;
         UpdateTheme();
     }
 
     private void UpdateTheme() {
-        if (_theme == s_GameRoot._CurrentTheme) {
+        if (_theme == m_GameRoot._CurrentTheme) {
             // Only turns the toggle on; switching it off is left to the toggle group.
             _btn.IsOn = true;
         }
@@ -27,8 +27,8 @@ public class ThemeChangeButton : MonoBehaviour {
         if (!btn.IsOn) {
             return;
         }
-        if (s_GameRoot._CurrentTheme != _theme) {
-            s_GameRoot._CurrentTheme = _theme;
+        if (m_GameRoot._CurrentTheme != _theme) {
+            m_GameRoot._CurrentTheme = _theme;
         }
     }
 }
